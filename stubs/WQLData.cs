@@ -56,11 +56,11 @@ namespace WQLData
             get { return m_Parameters; }
         }
 
-        // CALL [<path>].<Method>(<Name>=<Value> or nothing): the method's return value
+        // CALL [@<path>].<Method>(<Name>=@<value> or nothing): the method's return value
         public object ExecuteScalar()
         {
-            Match m = Match("^CALL \\[(.*)\\]\\.(\\w+)\\(([^=]*)=?(.*)\\)$");
-            return Repository.Call(m.Groups[1].Value, m.Groups[2].Value, m.Groups[3].Value, m.Groups[4].Value);
+            Match m = Match("^CALL \\[@(\\w+)\\]\\.(\\w+)\\((?:(\\w+)=@(\\w+))?\\)$");
+            return Repository.Call(Value(m.Groups[1]), m.Groups[2].Value, m.Groups[3].Value, Value(m.Groups[4]));
         }
 
         // UPDATE <Class> SET <property>='<value>' WHERE __PATH='<path>'
@@ -77,8 +77,14 @@ namespace WQLData
             Match m = Match("^SELECT\\s+(.+?)\\s+FROM\\s+(\\w+)(?:\\s+WHERE\\s+(\\w+)\\s*=\\s*(?:@(\\w+)|'([^']*)'))?$");
             string[] props = Regex.Split(m.Groups[1].Value, "\\s*,\\s*");
             string where = m.Groups[3].Success ? m.Groups[3].Value : null;
-            string value = m.Groups[4].Success ? Convert.ToString(m_Parameters[m.Groups[4].Value].Value) : m.Groups[5].Value;
+            string value = m.Groups[4].Success ? Value(m.Groups[4]) : m.Groups[5].Value;
             return Repository.Select(table, m.Groups[2].Value, props, where, value);
+        }
+
+        // The value of the parameter that the group names; null when the group did not match.
+        private string Value(Group name)
+        {
+            return name.Success ? Convert.ToString(m_Parameters[name.Value].Value) : null;
         }
 
         private Match Match(string pattern)

@@ -8,6 +8,7 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 using WQLData;
 using System.Management;
+using System.Text.RegularExpressions;
 
 namespace HttpCompMgr.Utils
 {
@@ -16,7 +17,7 @@ namespace HttpCompMgr.Utils
         private string m_Query;
         private ManagementPath m_Path;
         private string m_MethodName;
-        private string m_Params;
+        private string[] m_Params;
         private string m_Result;
         private WQLConnection m_Connection;
 
@@ -26,19 +27,33 @@ namespace HttpCompMgr.Utils
 
             m_Path = new ManagementPath(path);
             m_MethodName = method;
-            m_Params = param.Replace(",", "=");
-            m_Query = String.Format("CALL [{0}].{1}({2})",
-                m_Path.Path,
+            m_Params = param.Split(new char[] { ',' }, 2);
+            if (!Regex.IsMatch(m_MethodName, "^\\w+$") || !Regex.IsMatch(m_Params[0], "^\\w*$"))
+            {
+                throw new ArgumentException("Invalid method or parameter name: " + m_MethodName);
+            }
+            m_Query = String.Format("CALL [@Path].{0}({1})",
                 m_MethodName,
-                m_Params);
+                m_Params.Length > 1 ? m_Params[0] + "=@Value" : "");
         }
 
         public bool Execute()
         {
             m_Connection.Open();
-            WQLCommand cmd = new WQLCommand(m_Query, m_Connection);
-            m_Result = cmd.ExecuteScalar().ToString();
-            m_Connection.Close();
+            try
+            {
+                WQLCommand cmd = new WQLCommand(m_Query, m_Connection);
+                cmd.Parameters["Path"].Value = m_Path.Path;
+                if (m_Params.Length > 1)
+                {
+                    cmd.Parameters["Value"].Value = m_Params[1];
+                }
+                m_Result = cmd.ExecuteScalar().ToString();
+            }
+            finally
+            {
+                m_Connection.Close();
+            }
             return m_Result == "0";
         }
 

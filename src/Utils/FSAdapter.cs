@@ -38,9 +38,11 @@ namespace HttpCompMgr.Utils
             XPathNavigator panel = (XPathNavigator)CacheAdapter.Get(pathname);
             if (panel == null)
             {
-                XmlTextReader tr = GetXmlTextReader(pathname);
-                XPathDocument xpd = new XPathDocument(tr);
-                panel = xpd.CreateNavigator();
+                using (XmlTextReader tr = GetXmlTextReader(pathname))
+                {
+                    XPathDocument xpd = new XPathDocument(tr);
+                    panel = xpd.CreateNavigator();
+                }
                 CacheAdapter.Insert(pathname, panel);
             }
             return panel;

@@ -84,9 +84,8 @@ namespace HttpCompMgr.Utils
         {
             XPathNodeIterator iter = m_PanelNav.Select(XPATH_PARAM);
 
-            if (iter.Count > 0)
+            while (iter.MoveNext())
             {
-                iter.MoveNext();
                 string name = iter.Current.GetAttribute("name", "");
                 string val = iter.Current.GetAttribute("default", "");
                 SetParameter(name, val);

@@ -38,9 +38,15 @@ namespace HttpCompMgr.Utils
 
             string upd = String.Format(str, m_ClassName, m_Property, EscapeLiteral(m_Value), m_Path);
             m_Connection.Open();
-            WQLCommand cmd = new WQLCommand(upd, m_Connection);
-            cmd.ExecuteNonQuery();
-            m_Connection.Close();
+            try
+            {
+                WQLCommand cmd = new WQLCommand(upd, m_Connection);
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                m_Connection.Close();
+            }
         }
 
         private static string EscapeLiteral(string val)
