@@ -24,7 +24,7 @@ namespace HttpCompMgr.Utils
         {
             if (m_Cache != null)
             {
-                m_Cache.Insert(key, obj, null, DateTime.Now.AddHours(12), TimeSpan.Zero);
+                m_Cache.Insert(key, obj, null, DateTime.Now.AddHours(CACHE_DURATION), TimeSpan.Zero);
             }
         }
 
