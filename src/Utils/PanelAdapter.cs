@@ -64,7 +64,7 @@ namespace HttpCompMgr.Utils
 
         public void SetParameter(string name, string val)
         {
-            WQLParameter param = (WQLParameter)m_DataAdapter.SelectCommand.Parameters[name];
+            WQLParameter param = m_DataAdapter.SelectCommand.Parameters[name];
             param.Value = val;
         }
 
