@@ -66,8 +66,7 @@ namespace HttpCompMgr.Utils
         private static XmlTextReader GetXmlTextReader(string res_name)
         {
             log.Debug("Loading : " + res_name);
-            XmlTextReader tr = new XmlTextReader(m_Assembly.GetManifestResourceStream(res_name));
-            return tr;
+            return new XmlTextReader(m_Assembly.GetManifestResourceStream(res_name));
         }
     }
 }
